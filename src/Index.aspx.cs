@@ -61,6 +61,7 @@ namespace EconomicGame
 		private void InitializeComponent()
 		{    
 			this.StartGame.Click += new System.EventHandler(this.StartGame_Click);
+			this.LinkButton1.Click += new System.EventHandler(this.LinkButton1_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
@@ -372,7 +373,7 @@ namespace EconomicGame
 
 		public bool xx0()
 		{
-			return (iCurrentPlayer == players.Count-1);
+			return (iCurrentPlayer == players.Count);
 		}
 
 		public bool xx1()
@@ -382,7 +383,7 @@ namespace EconomicGame
 
 		public bool xx2()
 		{
-			if(y0>1)
+			if(y0>1 && !xx0())
 			{
 				CPlayer P = ((CPlayer)(players[iCurrentPlayer]));
 				return (0 == P.iStrategy);
@@ -393,7 +394,7 @@ namespace EconomicGame
 
 		public bool xx3()
 		{
-			if(y0>1)
+			if(y0>1 && !xx0())
 			{
 				CPlayer P = ((CPlayer)(players[iCurrentPlayer]));
 				return (1 == P.iStrategy);
@@ -404,7 +405,7 @@ namespace EconomicGame
 
 		public bool xx4()
 		{
-			if(y0>1)
+			if(y0>1 && !xx0())
 			{
 				CPlayer P = ((CPlayer)(players[iCurrentPlayer]));
 				return (2 == P.iStrategy);
@@ -415,7 +416,7 @@ namespace EconomicGame
 
 		public bool xx5()
 		{
-			if(y0>1)
+			if(y0>1 && !xx0())
 			{
 				CPlayer P = ((CPlayer)(players[iCurrentPlayer]));
 				return (3 == P.iStrategy);
