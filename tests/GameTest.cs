@@ -33,24 +33,30 @@ namespace EconomicGame.Tests
 			info.WorkingDirectory = Root;
 			info.UseShellExecute = false;
 			info.EnvironmentVariables["PORT"] = port.ToString();
-			info.EnvironmentVariables["FASTCGI_PORT"] = (port + 1).ToString();
 			process = Process.Start(info);
 			Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
 			Client.BaseAddress = new Uri("http://127.0.0.1:" + port + "/");
 			Client.Timeout = TimeSpan.FromSeconds(60);
-			for (int i = 0; ; i++)
+			for (int i = 0; !StartPageAnswers(); i++)
 			{
-				try
+				if (i == 120 || process.HasExited)
 				{
-					if (Client.GetAsync("Index.aspx").Result.StatusCode == HttpStatusCode.OK)
-						break;
-				}
-				catch (AggregateException)
-				{
-					if (i > 120 || process.HasExited)
-						throw;
+					Dispose();
+					throw new InvalidOperationException("start.sh did not serve Index.aspx");
 				}
 				Thread.Sleep(1000);
+			}
+		}
+
+		private bool StartPageAnswers()
+		{
+			try
+			{
+				return Client.GetAsync("Index.aspx").Result.StatusCode == HttpStatusCode.OK;
+			}
+			catch (AggregateException)
+			{
+				return false;
 			}
 		}
 

@@ -34,7 +34,6 @@ namespace EconomicGame.Tests
 			p.iAction = iAction;
 			p.iPortfolio = iPortfolio;
 			p.dMoney = dMoney;
-			p.iID = CGame.players.Count;
 			CGame.players.Add(p);
 			return p;
 		}
