@@ -57,7 +57,7 @@ namespace EconomicGame
 			{
 				case -1:
 				{
-					if(Ask<Bid)
+					if(Ask<Bid || Ask==0)
 					{
 						n -= p.iPortfolio;
 						p.dMoney += p.iPortfolio*CGame.share.dPrice;
@@ -80,7 +80,7 @@ namespace EconomicGame
 				}
 				case 1:
 				{
-					if(Ask>Bid)
+					if(Ask>Bid || Bid==0)
 					{
 						n += Convert.ToInt32(Math.Floor(p.dMoney/CGame.share.dPrice));
 						p.iPortfolio += Convert.ToInt32(Math.Floor(p.dMoney/CGame.share.dPrice));
@@ -104,7 +104,7 @@ namespace EconomicGame
 				P1 = ((CPlayer)CGame.players[0]);
 				foreach ( CPlayer p in CGame.players )
 				{
-					if( (p.iAction == 1) && (p.iPortfolio>P1.iPortfolio) )
+					if( (p.iAction == 1) && (P1.iAction != 1 || p.iPortfolio>P1.iPortfolio) )
 						P1=p;
 				}
 
@@ -118,7 +118,7 @@ namespace EconomicGame
 					P2=((CPlayer)CGame.players[0]);
 					foreach ( CPlayer p in CGame.players )
 					{
-						if( (p.iAction == -1) && (p.dMoney>P2.dMoney) )
+						if( (p.iAction == -1) && (P2.iAction != -1 || p.dMoney>P2.dMoney) )
 							P2=p;
 					}
 

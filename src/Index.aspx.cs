@@ -36,6 +36,9 @@ namespace EconomicGame
 
 		public Random rand = new Random();
 		public int y0=0;
+		// A0 called from within A0 leaves its event here, and the outer call takes it in turn
+		private bool bInA0=false;
+		private int iNextEvent=-1;
 
 		protected System.Web.UI.WebControls.LinkButton LinkButton1;
 		//Обработчики событий
@@ -69,12 +72,20 @@ namespace EconomicGame
 		private void StartGame_Click(object sender, System.EventArgs e)
 		{
 
-			A0(0);
+			lock(players)
+				A0(0);
 			this.Response.Redirect("result.aspx");
 		}
 
 		public void A0(int e)
 		{
+			if(bInA0)
+			{
+				iNextEvent=e;
+				return;
+			}
+			bInA0=true;
+		next:
 			bool wx0=xx0();
 			bool wx1=xx1();
 			bool wx2=xx2();
@@ -204,6 +215,13 @@ namespace EconomicGame
 					break;
 				}
 			} //of switch
+			if(iNextEvent>=0)
+			{
+				e=iNextEvent;
+				iNextEvent=-1;
+				goto next;
+			}
+			bInA0=false;
 		} //of void
 
 
@@ -432,7 +450,8 @@ namespace EconomicGame
 
 		private void LinkButton1_Click(object sender, System.EventArgs e)
 		{
-			A0(0);
+			lock(players)
+				A0(0);
 			this.Response.Redirect("result.aspx");
 		}
          

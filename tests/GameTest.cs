@@ -8,6 +8,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,7 +35,7 @@ namespace EconomicGame.Tests
 			info.UseShellExecute = false;
 			info.EnvironmentVariables["PORT"] = port.ToString();
 			process = Process.Start(info);
-			Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+			Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false });
 			Client.BaseAddress = new Uri("http://127.0.0.1:" + port + "/");
 			Client.Timeout = TimeSpan.FromSeconds(60);
 			for (int i = 0; !StartPageAnswers(); i++)
@@ -85,13 +86,13 @@ namespace EconomicGame.Tests
 			this.server = server;
 		}
 
-		private string[] Play(string button, string prefix, int players)
+		private string[] Play(string button, string prefix, int gameDays, int players)
 		{
 			string page = server.Client.GetAsync("Index.aspx").Result.Content.ReadAsStringAsync().Result;
 			Dictionary<string, string> form = new Dictionary<string, string>();
 			foreach (string field in new[] { "__VIEWSTATE", "__EVENTVALIDATION" })
 				form[field] = Regex.Match(page, "id=\"" + field + "\" value=\"([^\"]*)\"").Groups[1].Value;
-			form["Days"] = "2";
+			form["Days"] = gameDays.ToString();
 			form["FileLog"] = prefix + "-log.txt";
 			form["FileShare"] = prefix + "-share.txt";
 			form["FilePlayers"] = prefix + "-players.txt";
@@ -115,27 +116,45 @@ namespace EconomicGame.Tests
 			Assert.Equal(days.Count * 4 * players, playersLog.Count(l => l.Contains(": Игрок с номером")));
 			foreach (string day in days)
 				for (int id = 0; id < 4 * players; id++)
-					Assert.Contains(playersLog, l => l.StartsWith(day + ": Игрок с номером " + id + " "));
-			Assert.Contains("output/" + prefix + "-log.txt", server.Client.GetAsync("result.aspx").Result.Content.ReadAsStringAsync().Result);
+					Assert.Contains(playersLog, l => l.StartsWith(day + ": Игрок с номером " + id + " ", StringComparison.Ordinal));
 			return share;
+		}
+
+		private string ResultPage()
+		{
+			return server.Client.GetAsync("result.aspx").Result.Content.ReadAsStringAsync().Result;
 		}
 
 		[Fact]
 		public void StartGameButtonPlaysTheGame()
 		{
-			Play("StartGame", "button", 1);
+			Play("StartGame", "button", 2, 1);
+			Assert.Contains("output/button-log.txt", ResultPage());
 		}
 
 		[Fact]
 		public void LinkButtonPlaysTheGame()
 		{
-			Play("LinkButton1", "link", 1);
+			Play("LinkButton1", "link", 2, 1);
+			Assert.Contains("output/link-log.txt", ResultPage());
 		}
 
 		[Fact]
 		public void GameWithoutPlayersKeepsThePrice()
 		{
-			Assert.All(Play("StartGame", "empty", 0), l => Assert.EndsWith("новая цена = 11", l));
+			Assert.All(Play("StartGame", "empty", 2, 0), l => Assert.EndsWith("новая цена = 11", l));
+		}
+
+		[Fact]
+		public void LongGameWithManyPlayersRunsToTheEnd()
+		{
+			Play("StartGame", "long", 30, 40);
+		}
+
+		[Fact]
+		public async Task TwoGamesAtOnceKeepTheirOwnLogs()
+		{
+			await Task.WhenAll(Task.Run(() => Play("StartGame", "first", 20, 5)), Task.Run(() => Play("LinkButton1", "second", 20, 5)));
 		}
 	}
 }

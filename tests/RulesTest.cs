@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace EconomicGame.Tests
@@ -59,6 +60,27 @@ namespace EconomicGame.Tests
 			Assert.Equal(11, CGame.share.dPrevPrice);
 			Assert.Equal(11 + (asked - offered) * 5.0 / (asked + offered), CGame.share.dPrice, 6);
 			Assert.Single(File.ReadAllLines(CGame.HomeDir + "share.txt"));
+		}
+
+		[Theory]
+		[InlineData(1, 3, 2, 22)]
+		[InlineData(2, 1, 1, 11)]
+		[InlineData(1, 0, 1, 5)]
+		public void LeftOverSharesStayWithTheTraders(int sellers, int shares, int buyers, double money)
+		{
+			CGame.log = new CLog("log.txt", "share.txt", "players.txt");
+			CPlayer passer = AddPlayer(0, 7, 70);
+			for (int i = 0; i < sellers; i++)
+				AddPlayer(-1, shares, 0);
+			for (int i = 0; i < buyers; i++)
+				AddPlayer(1, 0, money);
+
+			CGame.share.NextIteration();
+
+			Assert.Equal(7, passer.iPortfolio);
+			Assert.Equal(70, passer.dMoney);
+			Assert.Equal(7 + sellers * shares, CGame.players.Cast<CPlayer>().Sum(p => p.iPortfolio));
+			Assert.All(CGame.players.Cast<CPlayer>(), p => Assert.True(p.iPortfolio >= 0 && p.dMoney >= 0));
 		}
 
 		[Fact]
