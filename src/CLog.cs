@@ -106,13 +106,13 @@ namespace EconomicGame
 
 
 
-		public void LogShareTurn(string ask, string bid, string newprice)
+		public void LogShareTurn(string bid, string ask, string newprice)
 		{
 			StreamWriter LogFile = new StreamWriter(LogPath(FileLog), true, System.Text.Encoding.Default);
-			StreamWriter LogPlayers = new StreamWriter(LogPath(FileShare), true, System.Text.Encoding.Default);
+			StreamWriter LogShare = new StreamWriter(LogPath(FileShare), true, System.Text.Encoding.Default);
 			string Text = "День " + CGame.iCurrentDay + ": Завершен подсчет курса акции,";
-			Text += " спрос = " + ask;
-			Text += " предложение = " + bid;
+			Text += " спрос = " + bid;
+			Text += " предложение = " + ask;
 			Text += " новая цена = " + newprice;
 
 			LogFile.WriteLine(Text);
@@ -121,9 +121,9 @@ namespace EconomicGame
 
 
 
-			LogPlayers.WriteLine(Text);
-			LogPlayers.Flush();
-			LogPlayers.Close();
+			LogShare.WriteLine(Text);
+			LogShare.Flush();
+			LogShare.Close();
 		}
 
 
