@@ -110,7 +110,7 @@ namespace EconomicGame
 
 				P1.iPortfolio -= n;
 				P1.dMoney += n*CGame.share.dPrice;
-				if(P1.iPortfolio<0) CGame.log.Write("Bad player (balance>0) = "+("") + P1.iPortfolio+("")+("  ")+("") + n);
+				if(P1.iPortfolio<0) CGame.log.Write("Bad player (balance>0) = " + P1.iPortfolio + "  " + n);
 			}
 			else
 				if(n<0)
@@ -124,7 +124,7 @@ namespace EconomicGame
 
 					P2.iPortfolio += Math.Abs(n);
 					P2.dMoney -= Math.Abs(n)*CGame.share.dPrice;
-					if(P2.iPortfolio<0) CGame.log.Write("Bad player (balance<0) = "+("") + P2.iPortfolio);
+					if(P2.iPortfolio<0) CGame.log.Write("Bad player (balance<0) = " + P2.iPortfolio);
 				}
 
 

@@ -233,21 +233,21 @@ namespace EconomicGame
 		{
             HomeDir = Server.MapPath("output//");
 			players.Clear();
-			log = new CLog(FileLog.Value.ToString(), FileShare.Value.ToString(), FilePlayers.Value.ToString());
+			log = new CLog(FileLog.Value, FileShare.Value, FilePlayers.Value);
 			log.LogGame(0);
 			log.LogGame(1);
 			iCurrentDay = 0;
 
-			for (int i=0; i < Convert.ToInt32(N1Players.Value.ToString()); i++)
+			for (int i=0; i < Convert.ToInt32(N1Players.Value); i++)
 				AddPlayer(0);
 
-			for (int i=0; i < Convert.ToInt32 (N2Players.Value.ToString()); i++)
+			for (int i=0; i < Convert.ToInt32 (N2Players.Value); i++)
 				AddPlayer(1);
 
-			for (int i=0; i < Convert.ToInt32(N3Players.Value.ToString()); i++)
+			for (int i=0; i < Convert.ToInt32(N3Players.Value); i++)
 				AddPlayer(2);
 
-			for (int i=0; i < Convert.ToInt32(N4Players.Value.ToString()); i++)
+			for (int i=0; i < Convert.ToInt32(N4Players.Value); i++)
 				AddPlayer(3);
 		} //of void
 
@@ -396,7 +396,7 @@ namespace EconomicGame
 
 		public bool xx1()
 		{
-			return (iCurrentDay == Convert.ToInt32(Days.Value.ToString())+1 );
+			return (iCurrentDay == Convert.ToInt32(Days.Value)+1 );
 		}
 
 		public bool xx2()
