@@ -160,10 +160,9 @@ namespace EconomicGame
 					break;
 				}
 			} //of switch
-			int chState=y0;
 
 			if (tmpY0!=y0)
-				switch(chState)
+				switch(y0)
 			{
 				case 0:
 				{
