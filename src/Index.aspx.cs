@@ -230,7 +230,7 @@ namespace EconomicGame
 		// Неинтерпретируемые функции
 		public void z1()
 		{
-            HomeDir = Server.MapPath("output//");
+            HomeDir = Server.MapPath("output/");
 			players.Clear();
 			log = new CLog(FileLog.Value, FileShare.Value, FilePlayers.Value);
 			log.LogGame(0);
