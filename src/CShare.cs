@@ -50,7 +50,7 @@ namespace EconomicGame
 
 			int n=0;
 			double Sold;
-			int Balance;
+			int Bought;
 
 			foreach ( CPlayer p in CGame.players ) 
 				switch (p.iAction)
@@ -88,10 +88,10 @@ namespace EconomicGame
 					}
 					else
 					{
-						Balance = Convert.ToInt32(Math.Floor((p.dMoney/(CGame.share.dPrice*Bid))*Ask));
-						n += Balance;
-						p.dMoney -= Balance*CGame.share.dPrice;
-						p.iPortfolio += Balance;
+						Bought = Convert.ToInt32(Math.Floor((p.dMoney/(CGame.share.dPrice*Bid))*Ask));
+						n += Bought;
+						p.dMoney -= Bought*CGame.share.dPrice;
+						p.iPortfolio += Bought;
 					}
 					break;
 				}
